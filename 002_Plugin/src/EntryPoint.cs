@@ -6,7 +6,6 @@ using Awesome.Iiko.ViewSession;
 using Plugin.Extension;
 using Resto.Front.Api;
 using Resto.Front.Api.Attributes;
-using Resto.Front.Api.UI;
 using Sentry;
 using Serilog;
 using Serilog.Events;

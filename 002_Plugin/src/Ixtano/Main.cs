@@ -1,0 +1,30 @@
+using System;
+using System.Collections.Generic;
+using System.Threading;
+
+namespace Plugin.Ixtano
+{
+    public static class Main
+    {
+        private static CancellationTokenSource cancellation;
+
+        public static void Run(Stack<IDisposable> subscriptions)
+        {
+            cancellation = new CancellationTokenSource();
+            subscriptions.Push(cancellation);
+            PluginContext.Log.Information("Ixtano module started");
+        }
+
+        public static void Stop()
+        {
+            if (cancellation == null)
+            {
+                return;
+            }
+
+            cancellation.Cancel();
+            cancellation = null;
+            PluginContext.Log.Information("Ixtano module stopped");
+        }
+    }
+}
