@@ -75,14 +75,18 @@ namespace Plugin.Tests
             logger.Information("c {Sum}", 1234.5m);
             logger.Warning("d");
             logger.Fatal(exception, "e");
-            logger.Debug("f");
+            logger.Fatal("f");
+            logger.Debug("g");
 
             string[] lines = Lines();
             Assert.StartsWith("ERROR a", lines[0]);
             Assert.Contains("broken till", lines[0]);
             Assert.Equal("ERROR b", lines[1]);
             Assert.Equal("INFO  c 1234,5", lines[2]);
-            Assert.Equal(new[] { "WARN  d", "WARN  e", "WARN  f" }, lines[3..]);
+            Assert.Equal("WARN  d", lines[3]);
+            Assert.StartsWith("ERROR e", lines[4]);
+            Assert.Contains("broken till", lines[4]);
+            Assert.Equal(new[] { "ERROR f", "WARN  g" }, lines[5..]);
         }
     }
 }

@@ -21,12 +21,13 @@ namespace Plugin.Extension.LogEventSinks
             string message = logEvent.RenderMessage(this._formatProvider);
 
             // This is tested before the plain Error branch so an attached exception reaches the
-            // host log. Every other level drops the exception.
-            if (logEvent.Level == LogEventLevel.Error && logEvent.Exception != null)
+            // host log. Fatal goes to Error too, as the host log has no higher level. Every lower
+            // level drops the exception.
+            if (logEvent.Level >= LogEventLevel.Error && logEvent.Exception != null)
             {
                 PluginContext.Log.Error(message, logEvent.Exception);
             }
-            else if (logEvent.Level == LogEventLevel.Error)
+            else if (logEvent.Level >= LogEventLevel.Error)
             {
                 PluginContext.Log.Error(message);
             }
